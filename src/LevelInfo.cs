@@ -1,0 +1,5 @@
+using MiniJSON;
+
+public interface LevelInfo {
+	string GetAsString();
+}
