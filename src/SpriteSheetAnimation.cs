@@ -102,9 +102,8 @@ public class SpriteSheetAnimation : MonoBehaviour {
 		}
 		
 		lastFrameIndex = currentIndex;
-		// A play is counted only when absolute frame 0 is shown, so ranges not starting at 0 never
-		// count.
-		if(currentIndex == 0) {
+		// A play is counted when the range's last frame is shown.
+		if(currentIndex == (int)m_animationIndexRanges[m_currentAnimationIndex].y) {
 			m_nTimes ++;
 		}
 		// After one play the animation stops and holds the range's last frame.
