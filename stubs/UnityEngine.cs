@@ -218,7 +218,7 @@ public static class Host {
 	}
 
 	public static void LoadScene(string name){
-		foreach(GameObject go in m_objects) MarkDestroyed(go);
+		foreach(GameObject go in m_objects.ToList()) MarkDestroyed(go);
 		m_objects.Clear();
 		m_destroys.Clear();
 		m_coroutines.Clear();
