@@ -99,7 +99,6 @@ public class Component : Object {
 	public string tag { get { return gameObject.tag; } }
 	public Transform transform { get { return gameObject.transform; } }
 	public Renderer renderer { get { return gameObject.renderer; } }
-	public Rigidbody rigidbody { get { return gameObject.rigidbody; } }
 	public AudioSource audio { get { return gameObject.audio; } }
 	public T GetComponent<T>() where T : Component { return gameObject.GetComponent<T>(); }
 }
