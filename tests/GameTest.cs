@@ -33,7 +33,10 @@ public abstract class GameTest : IDisposable {
 		Scenes.Setup();
 	}
 
-	public void Dispose(){ Console.SetOut(m_console); }
+	public void Dispose(){
+		Console.SetOut(m_console);
+		Directory.Delete(Application.persistentDataPath, true);
+	}
 
 	// What a new start of the program forgets: the saved values read so far.
 	protected static void Restart(){
