@@ -133,8 +133,8 @@ public class FullScreenAdController : MonoBehaviour {
 			GetValuesForFullScreenAds ();
 			#region downloading image for ads
 			if (m_imageRemoteLink != null && m_imageRemoteLink.Length > 10) {
-				// m_texture is static, so the image is downloaded once and reused by later calls.
-				if(m_texture == null){
+				// m_texture is static, so the image is reused by later calls for the same link.
+				if(m_texture == null || m_textureLink != m_imageRemoteLink){
 					WWW www = new WWW (m_imageRemoteLink);
 					
 					// Gives up after about 10 seconds of frame time; on timeout or error the ad is
@@ -154,6 +154,7 @@ public class FullScreenAdController : MonoBehaviour {
 					
 					// Assign downloaded image to sprite
 					m_texture = www.texture;
+					m_textureLink = m_imageRemoteLink;
 				}
 				// ButtonState gets the image as both textures so a press doesn't swap it away.
 				if (m_texture != null) {
@@ -182,6 +183,7 @@ public class FullScreenAdController : MonoBehaviour {
 	}
 	
 	static Texture2D m_texture = null;
+	static string m_textureLink = null;
 	void GetValuesForFullScreenAds() {
 		// If no app qualifies, m_imageRemoteLink and m_appRemoteLink keep their earlier values.
 		if (TGAds.SharedTGAds ().m_apps2.Count > 0) {

@@ -117,6 +117,7 @@ public class GameController : MonoBehaviour, LevelInfo{
         if (SoundManager.IsSoundEnabled() && !m_bGameOver) AudioSource.PlayClipAtPoint(m_hitAudioClip, new Vector3(0.0f, 0.0f, Camera.main.transform.position.z));
 
         player.rigidbody.useGravity = true;
+        m_playersInGame.Remove(player);	// a hit player falling past the landing line is no landing
 
         if (m_bGameOver)
             return;

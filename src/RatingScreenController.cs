@@ -10,6 +10,7 @@ public class RatingScreenController : MonoBehaviour {
 	private float m_timeToCheckForAds;
 	private float m_durationToCheckAds = 0.1f;
 	private bool m_bPopulated = false;
+	private int m_nLoadedApps = 0;	// apps loaded when the buttons were last filled
 	
 	void Start () {
 		for (int i = 0; i < m_AppGOs.Length; i++)
@@ -43,8 +44,9 @@ public class RatingScreenController : MonoBehaviour {
 		{
 			return;
 		}
-		if (!m_bPopulated && TGAds.SharedTGAds().m_apps.Count > 0 && m_AppGOs.Length > 0)
+		if (!m_bPopulated && TGAds.SharedTGAds().m_apps.Count > m_nLoadedApps && m_AppGOs.Length > 0)
 		{
+			m_nLoadedApps = TGAds.SharedTGAds().m_apps.Count;
 			ArrayList tempApps = new ArrayList();
 			for (int i = 0; i < TGAds.SharedTGAds().m_apps.Count; i++)
 			{
@@ -119,6 +121,7 @@ public class RatingScreenController : MonoBehaviour {
 	}
 	
 	void Update () {
+		CheckAndUpdateApps();
 		if (Input.GetKeyDown(KeyCode.Escape)) 
 		{	
 			// resume the controllers

@@ -109,6 +109,10 @@ public class TGAds {
 							}
 							yield return null;	
 						}
+						if (!wwwImage.isDone || !string.IsNullOrEmpty(wwwImage.error))
+						{
+							continue;
+						}
 						app.m_imageTexture2D = wwwImage.texture;
 						m_apps.Add(app);
 						

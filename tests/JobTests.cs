@@ -1,3 +1,4 @@
+using System.Collections;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -80,7 +81,12 @@ public class JobTests : GameTest {
 	public void RatingScreenShowsFeaturedAppsAndOpensTheirLinks(){
 		Load("Menu");
 		Load("GamePlay");
+		// Opened while only the first icon has come in; the others come after.
+		ArrayList apps = TGAds.SharedTGAds().m_apps;
+		TGAds.SharedTGAds().m_apps = apps.GetRange(0, 1);
 		Program.Key(KeyCode.Menu);
+		TGAds.SharedTGAds().m_apps = apps;
+		Host.Wait(0.2f);
 		string[] titles = Enumerable.Range(1, 3).Select(i => Text("App" + i + "Title")).ToArray();
 		Assert.Contains("The Very Long Advent..", titles);
 		Assert.Contains("A description that is much t..", Enumerable.Range(1, 3).Select(i => Text("App" + i + "Description")));
