@@ -60,8 +60,6 @@ public class GameController : MonoBehaviour, LevelInfo{
 
         Utilities.EnablePlusOneButton(false, 6, 10, 800, 1);
 		
-		// The result is not used anywhere in this class.
-		Vector3 bottomLeft = Camera.main.ScreenToWorldPoint(new Vector3(Camera.main.pixelWidth, Camera.main.pixelHeight, 0.0f));
 		m_scoreLabel.SetNumber (m_score);
 		
 		for(int i=0; i < m_players.Length; i++){
