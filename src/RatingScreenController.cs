@@ -125,22 +125,22 @@ public class RatingScreenController : MonoBehaviour {
 		if (Input.GetKeyDown(KeyCode.Escape)) 
 		{	
 			// resume the controllers
-			GameObject ggController = GameObject.FindGameObjectWithTag("GameController");
-			if (ggController)
+			GameObject gameController = GameObject.FindGameObjectWithTag("GameController");
+			if (gameController)
 			{
-				ggController.GetComponent<GameController>().ContinueFromPausedState();
+				gameController.GetComponent<GameController>().ContinueFromPausedState();
 			}
 			
-			GameObject mgController = GameObject.FindGameObjectWithTag("MenuController");
-			if (mgController)
+			GameObject menuController = GameObject.FindGameObjectWithTag("MenuController");
+			if (menuController)
 			{
-				mgController.GetComponent<MenuController>().ContinueFromPausedState();
+				menuController.GetComponent<MenuController>().ContinueFromPausedState();
 			}
 			
-			GameObject lbController = GameObject.FindGameObjectWithTag("LeaderboardController");
-			if (lbController)
+			GameObject leaderboardController = GameObject.FindGameObjectWithTag("LeaderboardController");
+			if (leaderboardController)
 			{
-				lbController.GetComponent<LeaderboardController>().ContinueFromPausedState();
+				leaderboardController.GetComponent<LeaderboardController>().ContinueFromPausedState();
 			}
 			
 			Object.DestroyObject(gameObject);
@@ -235,22 +235,22 @@ public class RatingScreenController : MonoBehaviour {
 				else if (hit.transform.name == "CancelButton")
 				{
 					// resume the controllers
-					GameObject ggController = GameObject.FindGameObjectWithTag("GameController");
-					if (ggController)
+					GameObject gameController = GameObject.FindGameObjectWithTag("GameController");
+					if (gameController)
 					{
-						ggController.GetComponent<GameController>().ContinueFromPausedState();
+						gameController.GetComponent<GameController>().ContinueFromPausedState();
 					}
 					
-					GameObject mgController = GameObject.FindGameObjectWithTag("MenuController");
-					if (mgController)
+					GameObject menuController = GameObject.FindGameObjectWithTag("MenuController");
+					if (menuController)
 					{
-						mgController.GetComponent<MenuController>().ContinueFromPausedState();
+						menuController.GetComponent<MenuController>().ContinueFromPausedState();
 					}
 					
-					GameObject lbController = GameObject.FindGameObjectWithTag("LeaderboardController");
-					if (lbController)
+					GameObject leaderboardController = GameObject.FindGameObjectWithTag("LeaderboardController");
+					if (leaderboardController)
 					{
-						lbController.GetComponent<LeaderboardController>().ContinueFromPausedState();
+						leaderboardController.GetComponent<LeaderboardController>().ContinueFromPausedState();
 					}
 					
 					Object.DestroyObject(gameObject, 0.1f);
@@ -264,22 +264,22 @@ public class RatingScreenController : MonoBehaviour {
 				else if (hit.transform.name == "ReviewButton")
 				{
 					// resume the controllers
-					GameObject ggController = GameObject.FindGameObjectWithTag("GameController");
-					if (ggController)
+					GameObject gameController = GameObject.FindGameObjectWithTag("GameController");
+					if (gameController)
 					{
-						ggController.GetComponent<GameController>().ContinueFromPausedState();
+						gameController.GetComponent<GameController>().ContinueFromPausedState();
 					}
 					
-					GameObject mgController = GameObject.FindGameObjectWithTag("MenuController");
-					if (mgController)
+					GameObject menuController = GameObject.FindGameObjectWithTag("MenuController");
+					if (menuController)
 					{
-						mgController.GetComponent<MenuController>().ContinueFromPausedState();
+						menuController.GetComponent<MenuController>().ContinueFromPausedState();
 					}
 					
-					GameObject lbController = GameObject.FindGameObjectWithTag("LeaderboardController");
-					if (lbController)
+					GameObject leaderboardController = GameObject.FindGameObjectWithTag("LeaderboardController");
+					if (leaderboardController)
 					{
-						lbController.GetComponent<LeaderboardController>().ContinueFromPausedState();
+						leaderboardController.GetComponent<LeaderboardController>().ContinueFromPausedState();
 					}
 					
 					Object.DestroyObject(gameObject, 0.1f);

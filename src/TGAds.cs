@@ -120,10 +120,10 @@ public class TGAds {
 						{
 							m_adsBarActivated = true;
 							
-							GameObject mgController = GameObject.FindGameObjectWithTag("MenuController");
-							if (mgController)
+							GameObject menuController = GameObject.FindGameObjectWithTag("MenuController");
+							if (menuController)
 							{
-								mgController.GetComponent<MenuController>().ActivateAdsBar();
+								menuController.GetComponent<MenuController>().ActivateAdsBar();
 							}
 						}	
 						
