@@ -15,8 +15,7 @@ public class RatingScreenController : MonoBehaviour {
 	void Start () {
 		for (int i = 0; i < m_AppGOs.Length; i++)
 		{
-			GameObject app = m_AppGOs[i];
-			m_AppGOsRandom.Add(app);
+			m_AppGOsRandom.Add(m_AppGOs[i]);
 		}
  
 		for (int i = 0; i < m_AppGOsRandom.Count; i++)
@@ -28,8 +27,7 @@ public class RatingScreenController : MonoBehaviour {
 			ratingApp.m_appDescription1.text = string.Empty;
 			ratingApp.m_appDescription2.text = string.Empty;
 			m_allButtonImages.Add(0);
-			TGApp tgApp = new TGApp();
-			m_appInfos.Add(tgApp);
+			m_appInfos.Add(new TGApp());
 		}
 		CheckAndUpdateApps();
 	}
@@ -210,8 +208,7 @@ public class RatingScreenController : MonoBehaviour {
 					TGApp app = m_appInfos[0] as TGApp;
 					if (app.m_applink != null)
 					{
-						string openLink = app.m_applink;
-						Utilities.OpenURL(openLink);
+						Utilities.OpenURL(app.m_applink);
 					}
 				}
 				else if (hit.transform.name == "AppButton2")
@@ -219,8 +216,7 @@ public class RatingScreenController : MonoBehaviour {
 					TGApp app = m_appInfos[1] as TGApp;
 					if (app.m_applink != null)
 					{
-						string openLink = app.m_applink;
-						Utilities.OpenURL(openLink);
+						Utilities.OpenURL(app.m_applink);
 					}
 				}
 				else if (hit.transform.name == "AppButton3")
@@ -228,8 +224,7 @@ public class RatingScreenController : MonoBehaviour {
 					TGApp app = m_appInfos[2] as TGApp;
 					if (app.m_applink != null)
 					{
-						string openLink = app.m_applink;
-						Utilities.OpenURL(openLink);
+						Utilities.OpenURL(app.m_applink);
 					}
 				}
 				else if (hit.transform.name == "CancelButton")

@@ -18,8 +18,7 @@ public class TGAdsBarController : MonoBehaviour {
 			m_buttons[i].SetActive(false);
 			m_titles[i].text = string.Empty;
 			m_allButtonImages.Add(0);
-			TGApp app = new TGApp();
-			m_appInfos.Add(app);
+			m_appInfos.Add(new TGApp());
 		}
 		
 		if (TGAds.SharedTGAds().m_apps.Count > 0)
