@@ -186,13 +186,13 @@ public class FullScreenAdController : MonoBehaviour {
 	static string m_textureLink = null;
 	void GetValuesForFullScreenAds() {
 		// If no app qualifies, m_imageRemoteLink and m_appRemoteLink keep their earlier values.
-		if (TGAds.SharedTGAds ().m_apps2.Count > 0) {
+		if (TGAds.SharedTGAds ().m_listedApps.Count > 0) {
 			// Values 0-5; 0-3 (4 in 6) take the first app with an image, 4-5 a random one.
 			int num = Random.Range (0, 6);
 			if (num <= 3) {
 				// Take the first app that has a full screen ad image.
-				for (int i = 0; i < TGAds.SharedTGAds().m_apps2.Count; i ++) {
-					TGApp app = (TGApp) TGAds.SharedTGAds().m_apps2[i];
+				for (int i = 0; i < TGAds.SharedTGAds().m_listedApps.Count; i ++) {
+					TGApp app = (TGApp) TGAds.SharedTGAds().m_listedApps[i];
 					if (app.m_FullScreenAdImageLink != null && app.m_FullScreenAdImageLink.Length > 10) {
 						m_imageRemoteLink = app.m_FullScreenAdImageLink;
 						m_appRemoteLink = app.m_applink;
@@ -203,8 +203,8 @@ public class FullScreenAdController : MonoBehaviour {
 				// Pick up a random element. Ignore 0th element.
 				ArrayList list = new ArrayList();
 				// Index 0 is left out here and used only as a fallback.
-				for(int i = 1; i < TGAds.SharedTGAds().m_apps2.Count; i ++) {
-					TGApp app = (TGApp) TGAds.SharedTGAds().m_apps2[i];
+				for(int i = 1; i < TGAds.SharedTGAds().m_listedApps.Count; i ++) {
+					TGApp app = (TGApp) TGAds.SharedTGAds().m_listedApps[i];
 					if (app.m_FullScreenAdImageLink != null && app.m_FullScreenAdImageLink.Length > 10) {
 						list.Add(app);
 					}
@@ -220,7 +220,7 @@ public class FullScreenAdController : MonoBehaviour {
 				}
 				
 				if (isSet == false) {
-					TGApp app = (TGApp) TGAds.SharedTGAds().m_apps2[0];
+					TGApp app = (TGApp) TGAds.SharedTGAds().m_listedApps[0];
 					if (app.m_FullScreenAdImageLink != null && app.m_FullScreenAdImageLink.Length > 10) {
 						m_imageRemoteLink = app.m_FullScreenAdImageLink;
 						m_appRemoteLink = app.m_applink;

@@ -18,7 +18,7 @@ public class TGApp
 public class TGAds {
 	public bool m_bAdsReady = false;
 	public ArrayList m_apps = new ArrayList();
-	public ArrayList m_apps2 = new ArrayList();
+	public ArrayList m_listedApps = new ArrayList();
 	private bool m_adsBarActivated = false;
 	
 	private static TGAds m_ads = null;
@@ -63,7 +63,7 @@ public class TGAds {
 				if (allApps != null)
 				{
 					m_apps.Clear();
-					m_apps2.Clear();
+					m_listedApps.Clear();
 					// read all the apps
 					for (int i=0; i<allApps.Count; i++)
 					{
@@ -90,13 +90,13 @@ public class TGAds {
 							app.m_title = (string)appInfo["Title"];	
 							app.m_description = (string)appInfo["Message"];
 							app.m_imageLink = (string)appInfo["ImageUrl"];	
-							m_apps2.Add(app);
+							m_listedApps.Add(app);
 						}
 					}
 	
-					for (int i=0; i<m_apps2.Count; i++)
+					for (int i=0; i<m_listedApps.Count; i++)
 					{
-						TGApp app = (TGApp)m_apps2[i];
+						TGApp app = (TGApp)m_listedApps[i];
 						WWW wwwImage = new WWW(app.m_imageLink);
 						elapsedTime = 0.0f;
 						while (!wwwImage.isDone)

@@ -108,7 +108,7 @@ public class RuleTests : GameTest {
 	// The links that the full-screen ad picked over many menu visits, with the ad list given.
 	static string[] Picks(params TGApp[] apps){
 		NoAds();
-		TGAds.SharedTGAds().m_apps2 = new ArrayList(apps);
+		TGAds.SharedTGAds().m_listedApps = new ArrayList(apps);
 		HashSet<string> links = new HashSet<string>();
 		for(int i = 0; i < 40; i++){
 			Load("Menu");
