@@ -3,7 +3,7 @@ using System.Collections;
 
 public class RatingScreenController : MonoBehaviour {
 	public GameObject[] m_AppGOs;
-	private ArrayList m_AppGOsRandom = new ArrayList();
+	private ArrayList m_AppGOsList = new ArrayList();
 	private ArrayList m_allButtonImages = new ArrayList();
 	private ArrayList m_appInfos = new ArrayList();
 	
@@ -15,12 +15,12 @@ public class RatingScreenController : MonoBehaviour {
 	void Start () {
 		for (int i = 0; i < m_AppGOs.Length; i++)
 		{
-			m_AppGOsRandom.Add(m_AppGOs[i]);
+			m_AppGOsList.Add(m_AppGOs[i]);
 		}
  
-		for (int i = 0; i < m_AppGOsRandom.Count; i++)
+		for (int i = 0; i < m_AppGOsList.Count; i++)
 		{
-			GameObject appGO = m_AppGOsRandom[i] as GameObject;
+			GameObject appGO = m_AppGOsList[i] as GameObject;
 			RatingScreenFeaturedApp ratingApp = appGO.GetComponent<RatingScreenFeaturedApp>();
 			ratingApp.m_appTitle1.text = string.Empty;
 			ratingApp.m_appTitle2.text = string.Empty;
@@ -58,7 +58,7 @@ public class RatingScreenController : MonoBehaviour {
 				tempApps.RemoveAt(r);
 			}
 
-			int loopCount = TGAds.SharedTGAds().m_apps.Count > m_AppGOsRandom.Count ? m_AppGOsRandom.Count : TGAds.SharedTGAds().m_apps.Count;
+			int loopCount = TGAds.SharedTGAds().m_apps.Count > m_AppGOsList.Count ? m_AppGOsList.Count : TGAds.SharedTGAds().m_apps.Count;
 			int count = -1;
 			foreach (TGApp app in allTGApps)
 			{
@@ -67,7 +67,7 @@ public class RatingScreenController : MonoBehaviour {
 				{
 					break;
 				}
-				GameObject button = m_AppGOsRandom[count] as GameObject;
+				GameObject button = m_AppGOsList[count] as GameObject;
 				button.SetActive(true);
 				RatingScreenFeaturedApp ratingApp = button.GetComponent<RatingScreenFeaturedApp>();
 				if (app.m_imageTexture2D != null)
